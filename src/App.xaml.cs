@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace WordUpdater
+{
+    public partial class App : Application
+    {
+    }
+}
