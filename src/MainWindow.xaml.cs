@@ -15,7 +15,7 @@ namespace WordUpdater
         {
             try
             {
-                StartInstallNewVersion();
+                StartInstallNewVersion().ContinueWith(t => Dispatcher.Invoke(() => MessageBox.Show(t.Exception.InnerException.Message)), TaskContinuationOptions.OnlyOnFaulted);
             }
             catch (Exception e)
             {

@@ -15,11 +15,12 @@ namespace WordUpdater
             {
                 string packageFile = packagePath;
                 tmpAsstesDir = packagePath.Substring(0, packagePath.Length - 4);
-                if (!Directory.Exists(tmpAsstesDir))
+                if (Directory.Exists(tmpAsstesDir))
                 {
-                    Directory.CreateDirectory(tmpAsstesDir);
-                    ZipFile.ExtractToDirectory(packageFile, tmpAsstesDir);
+                    Directory.Delete(tmpAsstesDir, true);
                 }
+                Directory.CreateDirectory(tmpAsstesDir);
+                ZipFile.ExtractToDirectory(packageFile, tmpAsstesDir);
             });
 
             return tmpAsstesDir;
@@ -29,11 +30,12 @@ namespace WordUpdater
         {
             string sourceDirectory = sourcePath;
             string targetDirectory = targetPath;
-            string[] files = Directory.GetFiles(sourceDirectory);
+            string[] files = Directory.GetFiles(sourceDirectory, "*", SearchOption.AllDirectories);
 
             foreach (var file in files)
             {
-                string destFile = Path.Combine(targetDirectory, Path.GetFileName(file));
+                string destFile = Path.Combine(targetDirectory, file.Substring(sourceDirectory.Length).TrimStart(Path.DirectorySeparatorChar));
+                Directory.CreateDirectory(Path.GetDirectoryName(destFile));
 
                 using (FileStream sourceStream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, useAsync: true))
                 using (FileStream targetStream = new FileStream(destFile, FileMode.Create, FileAccess.Write, FileShare.None, 4096, useAsync: true))

@@ -34,7 +34,7 @@ namespace WordUpdater.Tests
         [Fact]
         public async Task InstallUnpacksPackageAndCopiesItsFilesOverTheTarget()
         {
-            string zipPath = MakePackage(("app.exe", "new app"), ("readme.txt", "new readme"));
+            string zipPath = MakePackage(("app.exe", "new app"), ("readme.txt", "new readme"), ("lang/zh.txt", "new lang"));
             string target = Directory.CreateDirectory(Path.Combine(root, "target")).FullName;
             File.WriteAllText(Path.Combine(target, "app.exe"), "old app, longer than the new one");
             VersionUpdater helper = new VersionUpdater();
@@ -45,18 +45,20 @@ namespace WordUpdater.Tests
             Assert.Equal(Path.Combine(root, "update_1.2.3"), sourcePath);
             Assert.Equal("new app", File.ReadAllText(Path.Combine(target, "app.exe")));
             Assert.Equal("new readme", File.ReadAllText(Path.Combine(target, "readme.txt")));
+            Assert.Equal("new lang", File.ReadAllText(Path.Combine(target, "lang", "zh.txt")));
         }
 
         [Fact]
-        public async Task UncompressReturnsExistingFolderWithoutUnpackingAgain()
+        public async Task UncompressReplacesFolderLeftByAnEarlierRun()
         {
             string zipPath = MakePackage(("app.exe", "new app"));
             string existing = Directory.CreateDirectory(Path.Combine(root, "update_1.2.3")).FullName;
+            File.WriteAllText(Path.Combine(existing, "stale.txt"), "left by an earlier run");
 
             string sourcePath = await new VersionUpdater().PackageUncompress(zipPath);
 
             Assert.Equal(existing, sourcePath);
-            Assert.Empty(Directory.GetFiles(existing));
+            Assert.Equal(new[] { Path.Combine(existing, "app.exe") }, Directory.GetFiles(existing));
         }
     }
 }
