@@ -13,14 +13,13 @@ namespace WordUpdater
             string tmpAsstesDir = string.Empty;
             await Task.Run(() =>
             {
-                string packageFile = packagePath;
                 tmpAsstesDir = packagePath.Substring(0, packagePath.Length - 4);
                 if (Directory.Exists(tmpAsstesDir))
                 {
                     Directory.Delete(tmpAsstesDir, true);
                 }
                 Directory.CreateDirectory(tmpAsstesDir);
-                ZipFile.ExtractToDirectory(packageFile, tmpAsstesDir);
+                ZipFile.ExtractToDirectory(packagePath, tmpAsstesDir);
             });
 
             return tmpAsstesDir;
@@ -28,13 +27,11 @@ namespace WordUpdater
         //复制到目标文件夹
         public async Task CopyAsstesToTarget(string sourcePath, string targetPath)
         {
-            string sourceDirectory = sourcePath;
-            string targetDirectory = targetPath;
-            string[] files = Directory.GetFiles(sourceDirectory, "*", SearchOption.AllDirectories);
+            string[] files = Directory.GetFiles(sourcePath, "*", SearchOption.AllDirectories);
 
             foreach (var file in files)
             {
-                string destFile = Path.Combine(targetDirectory, file.Substring(sourceDirectory.Length).TrimStart(Path.DirectorySeparatorChar));
+                string destFile = Path.Combine(targetPath, file.Substring(sourcePath.Length).TrimStart(Path.DirectorySeparatorChar));
                 Directory.CreateDirectory(Path.GetDirectoryName(destFile));
 
                 using (FileStream sourceStream = new FileStream(file, FileMode.Open, FileAccess.Read, FileShare.Read, 4096, useAsync: true))
